@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NGSolutionGlobals;
 using System.Diagnostics;
-using System.Xml.Linq;
 using System.Text.RegularExpressions;
-using FlexiScriptBuilder;
 
 namespace FlexiScriptBuilder
 {
