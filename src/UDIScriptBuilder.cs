@@ -175,16 +175,16 @@ namespace FlexiScriptBuilder
             {
                 // SingleOrDefault leaves a variable null when its key is absent, and throws when a
                 // key appears twice.
-                ParsingFormatSpecifier = objFSL.Variables.Where(o => o.Key == "AIFmt").Select(o => { return o; }).SingleOrDefault();
-                ParsingControlVariable = objFSL.Variables.Where(o => o.Key == "AICtrl").Select(o => { return o; }).SingleOrDefault();
-                PauseValue = objFSL.Variables.Where(o => o.Key == "AIDely").Select(o => { return o; }).SingleOrDefault();
-                ExtendedAIInfoList = objFSL.Variables.Where(o => o.Key == "AIList").Select(o => { return o; }).SingleOrDefault();
-                ParsingInputArray = objFSL.Variables.Where(o => o.Key == "AIPar").Select(o => { return o; }).SingleOrDefault();
-                SeparatorList = objFSL.Variables.Where(o => o.Key == "AISptr").Select(o => { return o; }).SingleOrDefault();
-                ParsingTimer = objFSL.Variables.Where(o => o.Key == "AITimer").Select(o => { return o; }).SingleOrDefault();
-                DataFieldSeparator = objFSL.Variables.Where(o => o.Key == "DFSptr").Select(o => { return o; }).SingleOrDefault();
-                ErrorBeepDefinition = objFSL.Variables.Where(o => o.Key == "ErrBp").Select(o => { return o; }).SingleOrDefault();
-                ParsingOutputBuffer = objFSL.Variables.Where(o => o.Key == "OutBuf").Select(o => { return o; }).SingleOrDefault();
+                ParsingFormatSpecifier = objFSL.Variables.Where(o => o.Key == "AIFmt").SingleOrDefault();
+                ParsingControlVariable = objFSL.Variables.Where(o => o.Key == "AICtrl").SingleOrDefault();
+                PauseValue = objFSL.Variables.Where(o => o.Key == "AIDely").SingleOrDefault();
+                ExtendedAIInfoList = objFSL.Variables.Where(o => o.Key == "AIList").SingleOrDefault();
+                ParsingInputArray = objFSL.Variables.Where(o => o.Key == "AIPar").SingleOrDefault();
+                SeparatorList = objFSL.Variables.Where(o => o.Key == "AISptr").SingleOrDefault();
+                ParsingTimer = objFSL.Variables.Where(o => o.Key == "AITimer").SingleOrDefault();
+                DataFieldSeparator = objFSL.Variables.Where(o => o.Key == "DFSptr").SingleOrDefault();
+                ErrorBeepDefinition = objFSL.Variables.Where(o => o.Key == "ErrBp").SingleOrDefault();
+                ParsingOutputBuffer = objFSL.Variables.Where(o => o.Key == "OutBuf").SingleOrDefault();
             }
             catch (Exception e)
             {
@@ -238,7 +238,7 @@ namespace FlexiScriptBuilder
             // Each flag is One or MinusOne. ReplaceDecimalPointsValue 1 and 2 each turn on a
             // different slot, so at most one of them is One. The fourth slot is the number of data
             // fields, or "1" when there are none.
-            return string.Format(ParsingControlVariable.Snippet, new object[] { ObjParaCat.IncludeNumberInAI ? One : MinusOne, ObjParaCat.IncludeParanthesisInAI ? One : MinusOne, ObjParaCat.DiscardBarcodesNotMatchingWithUdiRuleValue == 1 ? One : MinusOne, dataFields.Any() ? dataFields.Count.ToString() : "1", One, ObjParaCat.ReplaceDecimalPointsValue == 1 ? One : MinusOne, ObjParaCat.ReplaceDecimalPointsValue == 2 ? One : MinusOne });
+            return string.Format(ParsingControlVariable.Snippet, ObjParaCat.IncludeNumberInAI ? One : MinusOne, ObjParaCat.IncludeParanthesisInAI ? One : MinusOne, ObjParaCat.DiscardBarcodesNotMatchingWithUdiRuleValue == 1 ? One : MinusOne, dataFields.Any() ? dataFields.Count.ToString() : "1", One, ObjParaCat.ReplaceDecimalPointsValue == 1 ? One : MinusOne, ObjParaCat.ReplaceDecimalPointsValue == 2 ? One : MinusOne);
         }
 
         private string GetPauseValue(UDIStandard standard)
