@@ -238,7 +238,7 @@ namespace FlexiScriptBuilder
             // Each flag is One or MinusOne. ReplaceDecimalPointsValue 1 and 2 each turn on a
             // different slot, so at most one of them is One. The fourth slot is the number of data
             // fields, or "1" when there are none.
-            return string.Format(ParsingControlVariable.Snippet, ObjParaCat.IncludeNumberInAI ? One : MinusOne, ObjParaCat.IncludeParanthesisInAI ? One : MinusOne, ObjParaCat.DiscardBarcodesNotMatchingWithUdiRuleValue == 1 ? One : MinusOne, dataFields.Any() ? dataFields.Count.ToString() : "1", One, ObjParaCat.ReplaceDecimalPointsValue == 1 ? One : MinusOne, ObjParaCat.ReplaceDecimalPointsValue == 2 ? One : MinusOne);
+            return string.Format(ParsingControlVariable.Snippet, ObjParaCat.IncludeNumberInAI ? One : MinusOne, ObjParaCat.IncludeParanthesisInAI ? One : MinusOne, ObjParaCat.DiscardBarcodesNotMatchingWithUdiRuleValue == 1 ? One : MinusOne, dataFields.Any() ? dataFields.Count.ToString() : One, One, ObjParaCat.ReplaceDecimalPointsValue == 1 ? One : MinusOne, ObjParaCat.ReplaceDecimalPointsValue == 2 ? One : MinusOne);
         }
 
         private string GetPauseValue(UDIStandard standard)
@@ -257,7 +257,7 @@ namespace FlexiScriptBuilder
         private string GetParsingInputArray(UDIStandard standard)
         {
             List<UDIParsingField> dataFields = standard.DataSet.Where(o => o.FieldCategory != GlobalEnumerations.UDIFieldCategories.SEPARATOR).ToList();
-            return string.Format(ParsingInputArray.Snippet, dataFields.Any() ? dataFields.Count.ToString() : "1", GetAIFieldsValues(dataFields));
+            return string.Format(ParsingInputArray.Snippet, dataFields.Any() ? dataFields.Count.ToString() : One, GetAIFieldsValues(dataFields));
         }
 
         private string GetSeparatorList(UDIStandard standard)
