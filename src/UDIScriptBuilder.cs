@@ -45,6 +45,7 @@ namespace FlexiScriptBuilder
         public UDIScriptBuilder()
         {
         } 
+        #endregion
 
         #region public methods
         /// <summary>
@@ -87,7 +88,7 @@ namespace FlexiScriptBuilder
         }  
         #endregion
 
-        #region private Hepler methods
+        #region private Helper methods
         // builds script code using scan data
         private string BuildScriptUsingObject()
         {
@@ -501,7 +502,6 @@ namespace FlexiScriptBuilder
             k = "0x" + k;
             return k;
         }
-        #endregion
         #endregion
     }
 }
