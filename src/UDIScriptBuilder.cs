@@ -428,10 +428,10 @@ namespace FlexiScriptBuilder
         /// </summary>
         private string[] GetSuffixAndPrefix(List<UDIParsingField> separatorFields, int startIndex, int stopIndex)
         {
-            string[] temp = new string[] { MinusOneAsterisk, MinusOneAsterisk };
+            string[] suffixAndPrefix = new string[] { MinusOneAsterisk, MinusOneAsterisk };
             int seperatorCount = 0;
             bool suffixIsAfter = true;
-            string str = string.Empty;
+            string separatorBytes = string.Empty;
             // For example, startIndex 2 and stopIndex 5 visit field indices 3 and 4.
             for (int index = startIndex; index + 1 < stopIndex; index++)
             {
@@ -444,42 +444,42 @@ namespace FlexiScriptBuilder
                         // bytes to the second slot instead of the first.
                         if (startIndex + 1 == field.Index)
                             suffixIsAfter = false;
-                        if (temp[0] == MinusOneAsterisk)
+                        if (suffixAndPrefix[0] == MinusOneAsterisk)
                         {
-                            if (!string.IsNullOrEmpty(str))
+                            if (!string.IsNullOrEmpty(separatorBytes))
                             {
                                 if (suffixIsAfter)
-                                    temp[0] = MaximumSeparatorsCount > seperatorCount ? str.Substring(2) + ", " + MinusOneAsterisk : str.Substring(2);
+                                    suffixAndPrefix[0] = MaximumSeparatorsCount > seperatorCount ? separatorBytes.Substring(2) + ", " + MinusOneAsterisk : separatorBytes.Substring(2);
                                 else
-                                    temp[1] = MaximumSeparatorsCount > seperatorCount ? str.Substring(2) + ", " + MinusOneAsterisk : str.Substring(2);
+                                    suffixAndPrefix[1] = MaximumSeparatorsCount > seperatorCount ? separatorBytes.Substring(2) + ", " + MinusOneAsterisk : separatorBytes.Substring(2);
 
                             }
                             // Once a check-digit closes the first group, the bytes before it are
                             // dropped from further collection, and only bytes after it are
                             // gathered.
-                            str = null;
+                            separatorBytes = null;
                         }
                     }
                     else
                     {
                         // Assumes FieldValue has a two-character prefix, such as "0x", which is
                         // replaced by ", 0x".
-                        str = str + ", 0x" + field.FieldValue.Substring(2);
+                        separatorBytes = separatorBytes + ", 0x" + field.FieldValue.Substring(2);
                         seperatorCount++;
                     }
                 }
             }
 
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(separatorBytes))
             {
-                if (suffixIsAfter && temp[0] == MinusOneAsterisk)
-                    temp[0] = MaximumSeparatorsCount > seperatorCount ? str.Substring(2) + ", " + MinusOneAsterisk : str.Substring(2);
+                if (suffixIsAfter && suffixAndPrefix[0] == MinusOneAsterisk)
+                    suffixAndPrefix[0] = MaximumSeparatorsCount > seperatorCount ? separatorBytes.Substring(2) + ", " + MinusOneAsterisk : separatorBytes.Substring(2);
                 else
-                    temp[1] = MaximumSeparatorsCount > seperatorCount ? str.Substring(2) + ", " + MinusOneAsterisk : str.Substring(2);
+                    suffixAndPrefix[1] = MaximumSeparatorsCount > seperatorCount ? separatorBytes.Substring(2) + ", " + MinusOneAsterisk : separatorBytes.Substring(2);
 
             }
 
-            return temp;
+            return suffixAndPrefix;
         }
         #endregion
 
@@ -491,16 +491,16 @@ namespace FlexiScriptBuilder
         /// </summary>
         private string GetHexValue(string input)
         {
-            string k = string.Empty;
-            foreach (char i in input.ToCharArray())
+            string hexValue = string.Empty;
+            foreach (char character in input.ToCharArray())
             {
-                if (char.IsDigit(i))
-                    k = k + string.Format("{0:X}", Convert.ToInt32(i));
+                if (char.IsDigit(character))
+                    hexValue = hexValue + string.Format("{0:X}", Convert.ToInt32(character));
             }
 
-            for (int j = k.Length / 2; j < 4; j++) k = k + "00";
-            k = "0x" + k;
-            return k;
+            for (int j = hexValue.Length / 2; j < 4; j++) hexValue = hexValue + "00";
+            hexValue = "0x" + hexValue;
+            return hexValue;
         }
         #endregion
     }
