@@ -492,7 +492,7 @@ namespace FlexiScriptBuilder
         private string GetHexValue(string input)
         {
             string hexValue = string.Empty;
-            foreach (char character in input.ToCharArray())
+            foreach (char character in input)
             {
                 if (char.IsDigit(character))
                     hexValue = hexValue + string.Format("{0:X}", Convert.ToInt32(character));
