@@ -52,7 +52,7 @@ namespace FlexiScriptBuilder.Tests
         }
         #endregion
 
-        #region jobs
+        #region public methods
         [Fact]
         public void TokenizeFlexiScript_BuildsTheScriptFromTheRules()
         {
